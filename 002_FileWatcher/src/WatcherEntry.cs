@@ -110,6 +110,7 @@ using System.Linq;
             }
 
             this.scheduler = scheduler;
+            isPaused = config.Paused;
             // The watcher must exist before the actions, and an action that fails here throws out
             // of the constructor. The FileSystemWatcher already created is then never disposed.
             Initialize();

@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using NLog;
+using Xunit;
+using static FileWatcher.Tests.TestFolders;
+
+namespace FileWatcher.Tests
+{
+    public class RulesTests
+    {
+        [Fact]
+        public void SchedulerConfigRefusesTimeoutsOfZeroOrLess()
+        {
+            Assert.Throws<ArgumentException>(() => new SchedulerConfig(null, 0, 3));
+            Assert.Throws<ArgumentException>(() => new SchedulerConfig(0, 100, 3));
+            Assert.False(new SchedulerConfig(null, 100, 3).ShutdownDelayRequired);
+        }
+
+        [Fact]
+        public void FileRenamedIntoTheFilterIsActedOn()
+        {
+            using var folders = new TestFolders();
+            string source = folders.Make("in"), target = folders.Make("out");
+            using var watcher = Start(new SchedulerConfig(null, 50, 3));
+            watcher.Add(Entry(source, "*.txt", ConfigActionEntry.ActionType.Copy, target));
+
+            folders.Drop(source, "a.tmp");
+            File.Move(source + "a.tmp", source + "a.txt");
+
+            Assert.True(WaitFor(() => File.Exists(target + "a.txt")));
+        }
+
+        private sealed class RecordingThread : LifetimeThread
+        {
+            public readonly ConcurrentQueue<string> Calls = new ConcurrentQueue<string>();
+
+            protected override Logger Log => LogManager.GetCurrentClassLogger();
+
+            public void Queue(string name) => Add(() => Calls.Enqueue(IsCallingThread ? name : "wrong thread"));
+
+            protected override void Init() => Calls.Enqueue("init");
+
+            protected override void Cleanup() => Calls.Enqueue("cleanup");
+        }
+
+        [Fact]
+        public void LifetimeThreadRunsQueueInOrderAndCannotRestart()
+        {
+            using var thread = new RecordingThread();
+            thread.Queue("a");
+            thread.Start();
+            thread.Queue("b");
+            thread.Queue("c");
+            Assert.True(WaitFor(() => thread.Calls.Contains("c")));
+
+            thread.Stop();
+            thread.Join();
+
+            Assert.Equal(new[] { "init", "a", "b", "c", "cleanup" }, thread.Calls);
+            Assert.Throws<InvalidOperationException>(() => thread.Start());
+        }
+    }
+}
