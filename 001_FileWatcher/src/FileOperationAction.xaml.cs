@@ -47,7 +47,7 @@ namespace FileWatcher
             if (targetDir[targetDir.Length-1] != Path.DirectorySeparatorChar)  targetDir += Path.DirectorySeparatorChar;  // Forcibly append and test the validity anyway
 
             var action = new ConfigActionEntry(ActionTabType.Value);
-            action.Data[ConfigActionEntry.ParameterType.TargetDirectory] = targetDir;
+            action.Data[ConfigActionEntry.ParameterType.TargetPath]      = targetDir;
             // Overwrite is stored only when the checkbox has a definite state. A null state leaves
             // the key absent.
             if (overwrite.HasValue)

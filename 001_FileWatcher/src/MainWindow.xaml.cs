@@ -29,17 +29,19 @@ namespace FileWatcher {
 		public MainWindow()
 		{
 			// The order matters: named controls must exist before events and commands are
-			// attached, and SubscribeEvents needs watcherThread to exist.
+			// attached, SubscribeEvents needs watcherThread to exist, and the thread starts only
+			// once its events are subscribed, so that no restored entry is missed.
 			InitializeComponent();
 			InitializeObjects();
 			SubscribeEvents();
 			InitializeCommands();
+			watcherThread.Start();
 		}
 		
 		public void BringOnTop()
 		{
-			// Show comes first because the window may be hidden in the tray.
-			Show();
+			// ShowWindow comes first because the window may be hidden in the tray.
+			ShowWindow();
 			Activate();
 		}
 		
@@ -108,7 +110,6 @@ namespace FileWatcher {
 			// The UI dispatcher is handed over because the handlers for this thread's events touch
 			// controls.
 			watcherThread = new WatcherThread(Dispatcher);
-			watcherThread.Start();
 		}
 		
 		private void DisposeObjects()

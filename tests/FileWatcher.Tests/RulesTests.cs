@@ -32,6 +32,19 @@ namespace FileWatcher.Tests
             Assert.True(WaitFor(() => File.Exists(target + "a.txt")));
         }
 
+        [Fact]
+        public void AddPageAcceptsWildcardsAndRefusesSeparatorsBlanksAndMissingFolders()
+        {
+            using var folders = new TestFolders();
+            var folder = folders.Make("in");
+
+            Assert.True(DataValidation.ValidateFilter("*.t?t"));
+            Assert.False(DataValidation.ValidateFilter("sub" + Path.DirectorySeparatorChar + "*.txt"));
+            Assert.False(DataValidation.ValidateFilter(" "));
+            Assert.True(DataValidation.ValidateDirectory(folder));
+            Assert.False(DataValidation.ValidateDirectory(folder + "missing"));
+        }
+
         private sealed class RecordingThread : LifetimeThread
         {
             public readonly ConcurrentQueue<string> Calls = new ConcurrentQueue<string>();
