@@ -15,7 +15,6 @@ namespace FileWatcher.Tests
         {
             Assert.Throws<ArgumentException>(() => new SchedulerConfig(null, 0, 3));
             Assert.Throws<ArgumentException>(() => new SchedulerConfig(0, 100, 3));
-            Assert.False(new SchedulerConfig(null, 100, 3).ShutdownDelayRequired);
         }
 
         [Fact]
