@@ -52,19 +52,19 @@ namespace FileWatcher
 
     /// <summary>
     /// Runs each watcher action on the thread pool after the configured delay and retries temporary
-    /// failures up to Config.MaxReschedulingCount times. Entries are held through weak references,
-    /// so a finished task's entry may already be collected when Stop() walks the list.
+    /// failures up to Config.MaxReschedulingCount times. A finished task's entry leaves the list,
+    /// so Stop() walks only the tasks that are still running.
     /// </summary>
     internal class ActiveActionsScheduler : IDisposable
     {
         private static readonly Logger Log = LogManager.GetCurrentClassLogger();
 
         /// <summary>
-        /// Appended from Schedule and emptied by Stop(); there is no locking, so calls that overlap
-        /// from different threads are not guarded against each other.
+        /// Appended from Schedule and emptied by Stop(), which may run on different threads, so
+        /// it is only touched under its own lock.
         /// </summary>
-        private readonly LinkedList<WeakReference<ActiveActionEntry>> activeActions = 
-            new LinkedList<WeakReference<ActiveActionEntry>>();
+        private readonly LinkedList<ActiveActionEntry> activeActions = 
+            new LinkedList<ActiveActionEntry>();
 
         private readonly CancellationTokenSource cancellator = new CancellationTokenSource(); 
 
@@ -90,36 +90,40 @@ namespace FileWatcher
             {
                 return;
             }
-            running = false;
+            LinkedListNode<ActiveActionEntry> i;
+            lock (activeActions)
+            {
+                running = false;
+                i = activeActions.First;
+            }
 
             // Cancel() must come before the waits below. When ShutdownDelayRequired is false the
             // token is never cancelled, and each Wait() then blocks until its task ends.
             Cancel();
 
-            for (var i = activeActions.First; i != null;)
+            while (i != null)
             {
-                WeakReference<ActiveActionEntry> entryRef = i.Value;
-                ActiveActionEntry entry;
+                ActiveActionEntry entry = i.Value;
 
-                if (entryRef.TryGetTarget(out entry))
+                try
                 {
-                    try
-                    {
-                        // Task.Factory.StartNew is given an async void delegate, so this task
-                        // completes once the first await is reached, not when Act() finishes.
-                        entry.Task.Wait();
-                    }
-                    catch (TaskCanceledException e)
-                    {
-                        Log.WarnException(string.Format(CultureInfo.InvariantCulture, "Task {0} has been cancelled on Stop()", entry.Description), e);
-                    }
+                    // The task ends once Act() has run or its delay has been cancelled. A retry
+                    // it scheduled is appended to the list first, so the walk reaches it too.
+                    entry.Task.Wait();
+                }
+                catch (AggregateException e) when (e.InnerException is TaskCanceledException)
+                {
+                    Log.WarnException(string.Format(CultureInfo.InvariantCulture, "Task {0} has been cancelled on Stop()", entry.Description), e);
                 }
 
                 // The next node is read before Remove(i), because removing a node clears its Next
                 // link.
-                var j = i.Next;
-                activeActions.Remove(i);
-                i = j;
+                lock (activeActions)
+                {
+                    var j = i.Next;
+                    activeActions.Remove(i);
+                    i = j;
+                }
             }
         }
 
@@ -179,20 +183,25 @@ namespace FileWatcher
             // in total.
             state.Scheduled();
 
-            var result = Task.Factory.StartNew(task, cancellator.Token);
+            var result = Task.Factory.StartNew(task, cancellator.Token).Unwrap();
             var entry = new ActiveActionEntry(action, path, result);
-            activeActions.AddLast(new WeakReference<ActiveActionEntry>(entry));
+            lock (activeActions)
+            {
+                var node = activeActions.AddLast(entry);
+                // Until Stop() takes the list over, a finished task removes its own entry.
+                result.ContinueWith(done => { lock (activeActions) { if (running) activeActions.Remove(node); } });
+            }
         }
 
 
-        private Action TaskAction(IWatcherAction action, string path, WatcherID id, ActiveActionState state)
+        private Func<Task> TaskAction(IWatcherAction action, string path, WatcherID id, ActiveActionState state)
         {
-            async void ret()
+            async Task ret()
             {
                 // Config is a struct, so this copy keeps the delay fixed even if Config is
-                // replaced while the task is waiting.
+                // replaced while the task is waiting. Stop() may cancel the delay.
                 var delay = Config;
-                await Task.Delay(delay.TimeoutMillis);
+                await Task.Delay(delay.TimeoutMillis, cancellator.Token);
 
                 try
                 {
@@ -202,7 +211,7 @@ namespace FileWatcher
                 {
                     // Only a TemporaryFailure with retry budget left is rescheduled. Any other
                     // WatcherActionException, or running out of retries, raises Error. Exceptions
-                    // of other types escape the async void method and are not caught here.
+                    // of other types fault the task and are not caught here.
                     if (e.State != WatcherActionState.TemporaryFailure || !Reschedule(action, path, id, state))
                     {
                         OnError(id, e.Message);

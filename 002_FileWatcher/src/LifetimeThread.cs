@@ -109,8 +109,8 @@ namespace FileWatcher
                     Stop();
                     Join();
                 }
-                // The event is disposed even when called from its own thread, which will then
-                // reach WaitOne on a disposed handle.
+                // The event is disposed even when called from its own thread. That thread has been
+                // stopped above, so its loop ends without waiting on the event again.
                 waitEvent?.Dispose();
             }
         }
@@ -122,8 +122,12 @@ namespace FileWatcher
             {
                 HandleQueue();
                 // Each pass empties the queue before waiting, so items added while the queue is
-                // being handled are not lost.
-                waitEvent.WaitOne();
+                // being handled are not lost. A stopped loop does not wait, as the event may
+                // already be disposed.
+                if (running)
+                {
+                    waitEvent.WaitOne();
+                }
             }
             Cleanup();
         }
@@ -137,7 +141,7 @@ namespace FileWatcher
                 {
                     toHandle();
                 }
-                catch (ApplicationException e)
+                catch (Exception e)
                 {
                     Log.ErrorException("Uncaught exception occured in LifetimeThread task", e);
                 }

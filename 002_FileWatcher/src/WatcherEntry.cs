@@ -111,10 +111,18 @@ using System.Linq;
 
             this.scheduler = scheduler;
             isPaused = config.Paused;
-            // The watcher must exist before the actions, and an action that fails here throws out
-            // of the constructor. The FileSystemWatcher already created is then never disposed.
+            // The watcher must exist before the actions. An action that fails here throws out of
+            // the constructor, so the FileSystemWatcher already created is disposed first.
             Initialize();
-            InitializeActions(actionConfigs);
+            try
+            {
+                InitializeActions(actionConfigs);
+            }
+            catch
+            {
+                watcher.Dispose();
+                throw;
+            }
         }
 
         /// <summary>

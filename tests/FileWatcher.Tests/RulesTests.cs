@@ -52,6 +52,8 @@ namespace FileWatcher.Tests
 
             public void Queue(string name) => Add(() => Calls.Enqueue(IsCallingThread ? name : "wrong thread"));
 
+            public void QueueCall(Action action) => Add(action);
+
             protected override void Init() => Calls.Enqueue("init");
 
             protected override void Cleanup() => Calls.Enqueue("cleanup");
@@ -62,6 +64,7 @@ namespace FileWatcher.Tests
         {
             using var thread = new RecordingThread();
             thread.Queue("a");
+            thread.QueueCall(() => throw new IOException("a failing action"));
             thread.Start();
             thread.Queue("b");
             thread.Queue("c");
@@ -72,6 +75,41 @@ namespace FileWatcher.Tests
 
             Assert.Equal(new[] { "init", "a", "b", "c", "cleanup" }, thread.Calls);
             Assert.Throws<InvalidOperationException>(() => thread.Start());
+        }
+
+        [Fact]
+        public void LifetimeThreadDisposedByItsOwnActionStopsCleanly()
+        {
+            var thread = new RecordingThread();
+            thread.QueueCall(thread.Dispose);
+            thread.Start();
+
+            Assert.True(WaitFor(() => thread.Calls.Contains("cleanup")));
+            thread.Join();
+        }
+
+        [Fact]
+        public void SchedulerStopWaitsForPendingRetriesOrCancelsAfterShutdownTimeout()
+        {
+            using var folders = new TestFolders();
+            string source = folders.Make("in"), target = folders.Make("out");
+            File.WriteAllText(source + "a.txt", "a");
+            File.WriteAllText(source + "b.txt", "b");
+            Directory.CreateDirectory(target + "a.txt");
+            var move = new MoveAction(Entry(source, "*.txt", ConfigActionEntry.ActionType.Move, target).Actions.Single().Data);
+            var errors = new ConcurrentQueue<string>();
+
+            var waiting = new ActiveActionsScheduler { Config = new SchedulerConfig(null, 50, 3) };
+            waiting.Error += (sender, e) => errors.Enqueue(e.ErrorMessage);
+            waiting.Schedule(move, source + "a.txt", WatcherID.Invalid);
+            waiting.Dispose();
+            Assert.StartsWith("Unable to Move a.txt to", Assert.Single(errors));
+
+            var cancelling = new ActiveActionsScheduler { Config = new SchedulerConfig(50, 10000, 3) };
+            cancelling.Schedule(move, source + "b.txt", WatcherID.Invalid);
+            cancelling.Dispose();
+            Assert.True(File.Exists(source + "b.txt"));
+            Assert.False(File.Exists(target + "b.txt"));
         }
     }
 }
