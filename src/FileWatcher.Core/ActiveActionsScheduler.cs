@@ -8,7 +8,7 @@ using NLog;
 namespace FileWatcher
 {
     /// <summary>
-    /// Argument provided to <see cref="FileWatcherService.Error"/> event
+    /// Argument provided to <see cref="Watcher.Error"/> event
     /// </summary>
     public class WatcherErrorEventArgs : EventArgs
     {
@@ -196,7 +196,7 @@ namespace FileWatcher
 
         private Func<Task> TaskAction(IWatcherAction action, string path, WatcherID id, ActiveActionState state)
         {
-            async Task ret()
+            async Task RunAfterDelay()
             {
                 // Config is a struct, so this copy keeps the delay fixed even if Config is
                 // replaced while the task is waiting. Stop() may cancel the delay.
@@ -218,7 +218,7 @@ namespace FileWatcher
                     }
                 }
             }
-            return ret;
+            return RunAfterDelay;
         }
 
 
@@ -238,7 +238,7 @@ namespace FileWatcher
             {
                 // The cancellation fires after ShutdownTimeoutMillis, so tasks still waiting on
                 // their delay get that long before they are cancelled.
-                cancellator.CancelAfter(Config.ShutdownTimeoutMillis);
+                cancellator.CancelAfter(config.ShutdownTimeoutMillis);
             }
         }
     }

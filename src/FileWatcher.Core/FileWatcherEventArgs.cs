@@ -3,7 +3,7 @@ using System;
 namespace FileWatcher
 {
     /// <summary>
-    /// Argument provided to <see cref="FileWatcherService.Added"/> event
+    /// Argument provided to <see cref="Watcher.Added"/> event
     /// </summary>
     public class AddedEventArgs : EventArgs
     {
@@ -30,7 +30,7 @@ namespace FileWatcher
     }
 
     /// <summary>
-    /// Argument provided to <see cref="FileWatcherService.Removed"/> event
+    /// Argument provided to <see cref="Watcher.Removed"/> event
     /// </summary>
     public class RemovedEventArgs : EventArgs
     {
@@ -50,7 +50,7 @@ namespace FileWatcher
     }
 
     /// <summary>
-    /// Argument provided to <see cref="FileWatcherService.StateChanged"/> event
+    /// Argument provided to <see cref="Watcher.StateChanged"/> event
     /// </summary>
     public class StateChangedEventArgs : EventArgs
     {

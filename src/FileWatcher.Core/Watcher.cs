@@ -280,7 +280,7 @@ using System.Linq;
                 // being disposed. Entries are disposed last, and each one stops itself again.
                 Stop();
                 scheduler.Dispose();
-                watchers.Foreach(e => { e.Dispose(); return; });
+                watchers.Foreach(e => e.Dispose());
             }
         }
 
@@ -390,7 +390,7 @@ using System.Linq;
         /// </summary>
         void StartAll()
         {
-            watchers.Foreach(e => { e.Start(); return; });
+            watchers.Foreach(e => e.Start());
             // The flag is set only after every entry started. If one Start throws, isRunning stays
             // false, so Stop will not stop the entries that did start.
             isRunning = true;
@@ -401,7 +401,7 @@ using System.Linq;
         /// </summary>
         void StopAll()
         {
-            watchers.Foreach(e => { e.Stop(); return; });
+            watchers.Foreach(e => e.Stop());
             isRunning = false;
         }
 
