@@ -71,7 +71,7 @@ namespace FileWatcher
 
             try
             {
-                var thisPage = CurrentActionTab;
+                var actionTab = CurrentActionTab;
 
                 if (  string.IsNullOrWhiteSpace(watchingDirectory)  ||  !DataValidation.ValidateDirectory(watchingDirectory)  )
                 {
@@ -85,7 +85,7 @@ namespace FileWatcher
                 }
 
 
-                var action = thisPage.GetAction();  // This should throw if there's an error
+                var action = actionTab.GetAction();  // This should throw if there's an error
 
                 // The directory was validated non-empty, so the last index exists. For example,
                 // "C:\in" becomes "C:\in\".

@@ -24,7 +24,7 @@ namespace FileWatcher {
 		/// Running count built from selection-change deltas. It drives the visibility of the task
 		/// tab group.
 		/// </summary>
-		private int selectedItems;
+		private int selectedItemsCount;
 		
 		public MainWindow()
 		{
@@ -93,12 +93,12 @@ namespace FileWatcher {
 					Log.Error("WatcherEntries contains selected item which is not ListBoxItem");
 					continue;
 				}
-				var item2 = item.Content as WatcherEntryInfo;
-				if (item2 == null) {
+				var info = item.Content as WatcherEntryInfo;
+				if (info == null) {
 					Log.Error("WatcherEntries contains selected item which does not include WatcherEntryInfo");
 					continue;
 				}
-				ids.Add(item2.Id);
+				ids.Add(info.Id);
 			}
 			
 			return ids;
@@ -426,16 +426,16 @@ namespace FileWatcher {
 			int added = e.AddedItems.Count;
 			int removed = e.RemovedItems.Count;
 			
-			selectedItems -= removed;
-			selectedItems += added;
+			selectedItemsCount -= removed;
+			selectedItemsCount += added;
 			
-			if (selectedItems < 0) {
+			if (selectedItemsCount < 0) {
 				Log.Error("Selected items count became less than 0");
-				selectedItems = 0;
+				selectedItemsCount = 0;
 			}
 			
 			// Avoid selecting watcher tab group if less than one watcher selected
-			if (selectedItems > 0) {
+			if (selectedItemsCount > 0) {
 				taskTabGroup.Visibility = Visibility.Visible;
 			} else {
 				taskTabGroup.Visibility = Visibility.Collapsed;
